@@ -164,6 +164,7 @@ namespace SQLToNeo.Model
                         DataRow newRow = _current.Tables["column"].NewRow();
                         newRow["tableid"] = id;
                         newRow["name"] = columnrow["name"];
+                        newRow["javaName"] = columnrow["javaName"];
                         newRow["size"] = columnrow["size"];
                         newRow["required"] = columnrow["required"];
                         newRow["type"] = columnrow["type"];

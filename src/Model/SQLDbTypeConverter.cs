@@ -9,7 +9,7 @@ namespace SQLToNeo.Model
 	/// Guid -> UNIQUEIDENTIFEIR
 	/// TimeStamp -> DATE
 	/// </summary>
-	public class SQLDbTypeConverter : SQLToNeo.PlugIn.IDBTypeConverter
+	public class SQLDbTypeConverter : IDBTypeConverter
 	{
 		//Stores alls type for this class
 		private Hashtable _dbtypes;

@@ -142,12 +142,14 @@ namespace SQLToNeo.Tests
 			// across both datasets.
 			dr = _dsc.EmptyDataSet.Tables["table"].NewRow();
 			dr["javaname"] = "CustomerTable";
+			dr["name"] = "Customer";
 			// No create value is set here; the merge must keep the user's create choice for
 			// CustomerTable.
 			_dsc.EmptyDataSet.Tables["table"].Rows.Add(dr);
 
 			dr = _dsc.EmptyDataSet.Tables["table"].NewRow();
 			dr["javaname"] = "TestTable";
+			dr["name"] = "TestTable";
 			dr["create"] = true;
 			_dsc.EmptyDataSet.Tables["table"].Rows.Add(dr);
 
@@ -188,6 +190,7 @@ namespace SQLToNeo.Tests
 			// PricingTable is only on the database side, so the merge must add it.
 			dr = _dsc.EmptyDataSet.Tables["table"].NewRow();
 			dr["javaname"] = "PricingTable";
+			dr["name"] = "Pricing";
 			_dsc.EmptyDataSet.Tables["table"].Rows.Add(dr);
 				
 			_dsc.EmptyDataSet.AcceptChanges();
