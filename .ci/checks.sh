@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
-# The README's test command: installs what is missing, builds, runs all tests under Mono and
-# stops what it started. Without a DISPLAY the tests run under Xvfb, where a background loop
+# The README's test command: installs what is missing, builds, starts the stand-in servers,
+# runs all tests under Mono and stops what it started. Without a DISPLAY the tests run under Xvfb, where a background loop
 # answers the message boxes that error paths show.
 set -u
 cd "$(dirname "$0")/.."
@@ -14,8 +14,9 @@ fi
 dotnet build src/Tests/SQLToNeo.Tests.csproj -c Release || exit 1
 
 started=()
-stop() { [ ${#started[@]} -gt 0 ] && kill "${started[@]}" 2>/dev/null; }
+stop() { [ ${#started[@]} -gt 0 ] && kill "${started[@]}" 2>/dev/null; bash stubs/servers.sh stop; }
 trap stop EXIT
+bash stubs/servers.sh start || exit 1
 if [ -z "${DISPLAY:-}" ]; then
 	Xvfb :97 -screen 0 1280x1024x24 >/dev/null 2>&1 & started+=($!)
 	export DISPLAY=:97
@@ -30,5 +31,4 @@ fi
 
 export MONO_IOMAP=all
 mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/nunit.consolerunner/3.16.3/tools/nunit3-console.exe" \
-	src/Tests/bin/Release/net48/SQLToNeo.Tests.dll --noresult \
-	--where "class != SQLToNeo.Tests.MSSQLDetailAnalyzerTest"
+	src/Tests/bin/Release/net48/SQLToNeo.Tests.dll --noresult

@@ -15,10 +15,9 @@ namespace SQLToNeo.Tests
     public class MSSQLDetailAnalyzerTest
     {
         /// <summary>
-        /// Both tests fail at their first assertion while this stays empty, because each one copies
-        /// it into the analyzer's Server and then requires a non-zero length.
+        /// This machine, where the SQL Server stand-in and PostgreSQL run (see README).
         /// </summary>
-        private string _server = "";
+        private string _server = "localhost";
 
         /// <summary>
         ///Ein Test für DetailAnalyzerTest
@@ -79,12 +78,11 @@ namespace SQLToNeo.Tests
 
             analyzer.Catalog = "NeoCustomer";
             analyzer.IAnalyzerName = "Test";
-            // With NT authentication the empty user and password are not used, and the current
-            // Windows account must have access to the NeoCustomer catalog.
-            analyzer.NTAuthentication = true;
-            analyzer.Password = "";
+            // Logs on with the sample database's role and password.
+            analyzer.NTAuthentication = false;
+            analyzer.Password = "neo";
             analyzer.Server = _server; /* _server is just visible trough this testclass! */
-            analyzer.User = "";
+            analyzer.User = "neo";
 
             Assert.IsTrue(
                 analyzer.Server.Length > 0,

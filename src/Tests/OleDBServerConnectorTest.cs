@@ -1,0 +1,22 @@
+using System.Collections;
+using NUnit.Framework;
+using SQLToNeo.Model;
+
+namespace SQLToNeo.Tests
+{
+	/// <summary>
+	/// Load catalogs: the databases of this machine's server, through the OLE DB stand-in.
+	/// </summary>
+	[TestFixture]
+	public class OleDBServerConnectorTest
+	{
+		[Test]
+		public void GetExistingDatabaseNamesTest()
+		{
+			OleDBServerConnector connector = new OleDBServerConnector();
+			Assert.IsTrue(connector.CreateConnectionString("localhost", "neo", "neo", false), "Must build a connection string");
+			ArrayList names = connector.GetExistingDatabaseNames();
+			Assert.IsTrue(names.Contains("NeoCustomer"), "Must list the sample database NeoCustomer");
+		}
+	}
+}
