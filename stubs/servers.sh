@@ -5,6 +5,16 @@
 set -u
 cd "$(dirname "$0")"
 state=/tmp/sqltoneo-standins
+stop() {
+	[ -f $state ] || return 0
+	while read -r what a b; do
+		case $what in
+		pid) kill "$a" 2>/dev/null ;;
+		pg) pg_ctlcluster "$a" "$b" stop ;;
+		esac
+	done < $state
+	rm -f $state
+}
 case "${1:-}" in
 start)
 	need=""
@@ -13,9 +23,9 @@ start)
 	if [ -n "$need" ]; then
 		apt-get update && DEBIAN_FRONTEND=noninteractive apt-get install -y $need || exit 1
 	fi
-	[ -f $state ] && bash "$0" stop
+	stop
 	: > $state
-	read -r version cluster status _ < <(pg_lsclusters -h | head -n 1)
+	read -r version cluster _ status _ < <(pg_lsclusters -h | head -n 1)
 	if [ "$status" != online ]; then
 		pg_ctlcluster "$version" "$cluster" start || exit 1
 		echo "pg $version $cluster" >> $state
@@ -31,14 +41,7 @@ start)
 	echo "the SQL Server stand-in did not start" >&2; exit 1
 	;;
 stop)
-	[ -f $state ] || exit 0
-	while read -r what a b; do
-		case $what in
-		pid) kill "$a" 2>/dev/null ;;
-		pg) pg_ctlcluster "$a" "$b" stop ;;
-		esac
-	done < $state
-	rm -f $state
+	stop
 	;;
 *)
 	echo "usage: $0 start|stop" >&2; exit 2
