@@ -113,10 +113,9 @@ namespace SQLToNeo.Gui
 			if(conflicts.Count == 0)
 				conflicts.Add("No conflicts found in the current model!");
 
-			// Entries are appended as given with no separator, so each string has to carry its own
-			// line break.
+			// Each entry stands on its own line.
 			foreach(string conflict in conflicts)
-				rtbxConflicts.AppendText(conflict);
+				rtbxConflicts.AppendText(conflict + "\n");
 		}
 	}
 }

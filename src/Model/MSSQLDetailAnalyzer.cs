@@ -302,7 +302,7 @@ namespace SQLToNeo.Model
 
         /// <summary>
         /// It accepts either the numeric codes from sp_fkeys or the rule text from OLE DB. Any
-        /// unknown value, such as "SET DEFAULT" or "SET NULL" given as text, becomes "none".
+        /// unknown value, such as "SET DEFAULT", becomes "none".
         /// </summary>
         private string GetUpdateAndDeleteAction(string action)
         {
@@ -313,6 +313,7 @@ namespace SQLToNeo.Model
 				case "1": return "none";
 				case "2": return "setnull";
 				case "no action": return "none";
+				case "set null": return "setnull";
 				case "cascade": return "cascade";
                 default:
                     break;

@@ -142,10 +142,14 @@ namespace SQLToNeo.Model
                 DataRow[] rows = _current.Tables["table"].Select("name = '" + tablename + "'");
                 if (rows.Length == 0)
                 {
-                    // ImportRow copies the id value from the database model as well. A table added
-                    // here therefore keeps the id that the columns and relations added below look
-                    // up by name.
-                    _current.Tables["table"].ImportRow(tablerow);
+                    // The new row gets a fresh id from the user model, since the database model's
+                    // id may already belong to another of the user's tables. The columns and
+                    // relations added below find it by name.
+                    DataRow newRow = _current.Tables["table"].NewRow();
+                    newRow["name"] = tablerow["name"];
+                    newRow["javaName"] = tablerow["javaName"];
+                    newRow["create"] = tablerow["create"];
+                    _current.Tables["table"].Rows.Add(newRow);
                 }
             }
             _current.AcceptChanges();

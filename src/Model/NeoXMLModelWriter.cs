@@ -291,9 +291,9 @@ namespace SQLToNeo.Model
 				// Row 0 of the "xml" table must exist, because it holds the output path and all
 				// header values.
 				string modelfile = _ds.Tables["xml"].Rows[0]["modelpathfile"].ToString();
-				// StreamWriter overwrites an existing file and writes UTF-8, while the header
-				// declares ISO-8859-1.
-				_writer = new StreamWriter(modelfile);
+				// StreamWriter overwrites an existing file and writes ISO-8859-1, the encoding the
+				// header declares.
+				_writer = new StreamWriter(modelfile, false, System.Text.Encoding.GetEncoding("ISO-8859-1"));
 			}
 			catch (Exception ex)
 			{

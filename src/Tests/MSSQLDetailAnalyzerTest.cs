@@ -121,6 +121,11 @@ namespace SQLToNeo.Tests
             Assert.IsTrue(
                 analyzer.DS.Tables["foreignkey"].Rows.Count > 0,
                 "There should be at least more than 0 rows (in foreignkey)!");
+            // The sample's ON DELETE SET NULL key from Contactperson to Customer, on both sides.
+            Assert.AreEqual(1, analyzer.DS.Tables["foreignkey"].Select("foreigntable = 'Customer' and onDelete = 'setnull'").Length,
+                "The foreign key Contactperson -> Customer must be onDelete setnull");
+            Assert.AreEqual(1, analyzer.DS.Tables["iforeignkey"].Select("foreigntable = 'Contactperson' and onDelete = 'setnull'").Length,
+                "The iforeign key Customer <- Contactperson must be onDelete setnull");
 
             #endregion
         }

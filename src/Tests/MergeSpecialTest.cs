@@ -65,6 +65,46 @@ namespace SQLToNeo.Tests
 			OutputTest();
 		}
 
+		/// <summary>
+		/// Reload after a schema change: the saved model holds A, B and C, the database now A, C
+		/// and D, both numbered from 0, so D's id is C's in the saved model.
+		/// </summary>
+		[Test]
+		public void ReloadChangedSchemaTest()
+		{
+			DataSetController dsc = new DataSetController();
+			dsc.LoadData("ReloadNothing");
+			foreach (string name in new string[] { "A", "B", "C" })
+				AddTable(dsc.CurrentDataSet, name, "Java" + name);
+			foreach (string name in new string[] { "A", "C", "D" })
+				AddTable(dsc.EmptyDataSet, name, "");
+			dsc.CurrentDataSet.AcceptChanges();
+			dsc.EmptyDataSet.AcceptChanges();
+
+			dsc.SpecialMerge();
+
+			DataTable tables = dsc.CurrentDataSet.Tables["table"];
+			Assert.AreEqual("JavaA", tables.Select("name = 'A'")[0]["javaName"], "The edit on A must stay");
+			Assert.AreEqual("JavaC", tables.Select("name = 'C'")[0]["javaName"], "The edit on C must stay");
+			Assert.AreEqual("JavaC", dsc.CurrentDataSet.Tables["column"].Select("name = 'CId'")[0]["javaName"], "The edit on C's column must stay");
+			Assert.AreEqual(0, tables.Select("name = 'B'").Length, "B must go");
+			Assert.AreEqual(0, dsc.CurrentDataSet.Tables["column"].Select("name = 'BId'").Length, "B's column must go");
+			Assert.AreEqual(1, tables.Select("name = 'D'")[0].GetChildRows("cols").Length, "D must come in with its column");
+		}
+
+		private void AddTable(DataSet ds, string name, string javaname)
+		{
+			DataRow table = ds.Tables["table"].NewRow();
+			table["name"] = name;
+			table["javaName"] = javaname;
+			ds.Tables["table"].Rows.Add(table);
+			DataRow column = ds.Tables["column"].NewRow();
+			column["tableid"] = table["id"];
+			column["name"] = name + "Id";
+			column["javaName"] = javaname;
+			ds.Tables["column"].Rows.Add(column);
+		}
+
 		private void LoadContentToDatasets()
 		{
 			_dsc.LoadData("AbsolutelyNothing");

@@ -120,6 +120,25 @@ namespace SQLToNeo.Tests
             #endregion
         }
 
+        /// <summary>
+        /// The model file must be in the encoding its header declares, so that a name with a
+        /// letter outside ASCII reads back as it was written.
+        /// </summary>
+        [Test]
+        public void WriteEncodingTest()
+        {
+            _dscontroller.CurrentDataSet.Tables["column"].Select("name = 'End'")[0]["name"] = "Stra\u00dfe";
+            Assert.IsTrue(_writer.Instance.Write(_dscontroller.CurrentDataSet), "Writing the xml model must be succesfull!");
+
+            XmlReaderSettings settings = new XmlReaderSettings();
+            settings.DtdProcessing = DtdProcessing.Ignore;
+            _xmldoc = new XmlDocument();
+            using (XmlReader reader = XmlReader.Create(_testfile, settings))
+                _xmldoc.Load(reader);
+            Assert.IsNotNull(_xmldoc.SelectSingleNode("database/table/column[@name='Stra\u00dfe']"),
+                "The column Stra\u00dfe must read back with its name");
+        }
+
         #endregion
 
         #region Utilities
