@@ -105,6 +105,9 @@ namespace SQLToNeo.Controller
                 // The schema is read from the file, so the tables and relations come from the
                 // saved XML, not from CreateNewSchema.
                 CurrentDataSet.ReadXml(Databasename, XmlReadMode.ReadSchema);
+                // The rows read are the saved state, not pending inserts, so the merge only marks
+                // the rows it deletes.
+                CurrentDataSet.AcceptChanges();
 				// A file saved with an empty settings table still gets one row, which the form
 				// fills and reads back.
 				CreateNeoSpecificRow();

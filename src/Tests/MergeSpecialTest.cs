@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.IO;
 using NUnit.Framework;
 using SQLToNeo.Model;
 using SQLToNeo.Controller;
@@ -66,20 +67,23 @@ namespace SQLToNeo.Tests
 		}
 
 		/// <summary>
-		/// Reload after a schema change: the saved model holds A, B and C, the database now A, C
+		/// Reload after a schema change: the project file holds A, B and C, the database now A, C
 		/// and D, both numbered from 0, so D's id is C's in the saved model.
 		/// </summary>
 		[Test]
 		public void ReloadChangedSchemaTest()
 		{
-			DataSetController dsc = new DataSetController();
-			dsc.LoadData("ReloadNothing");
+			DataSetController saved = new DataSetController();
+			saved.LoadData("ReloadChangedSchema");
 			foreach (string name in new string[] { "A", "B", "C" })
-				AddTable(dsc.CurrentDataSet, name, "Java" + name);
+				AddTable(saved.CurrentDataSet, name, "Java" + name);
+			saved.SaveCurrentDataSet();
+
+			DataSetController dsc = new DataSetController();
+			dsc.LoadData("ReloadChangedSchema");
+			File.Delete(dsc.Databasename);
 			foreach (string name in new string[] { "A", "C", "D" })
 				AddTable(dsc.EmptyDataSet, name, "");
-			dsc.CurrentDataSet.AcceptChanges();
-			dsc.EmptyDataSet.AcceptChanges();
 
 			dsc.SpecialMerge();
 
