@@ -25,6 +25,9 @@ start)
 	fi
 	stop
 	: > $state
+	if [ -z "$(pg_lsclusters -h)" ]; then
+		pg_createcluster "$(ls /usr/lib/postgresql | sort -n | tail -n 1)" main || exit 1
+	fi
 	read -r version cluster _ status _ < <(pg_lsclusters -h | head -n 1)
 	if [ "$status" != online ]; then
 		pg_ctlcluster "$version" "$cluster" start || exit 1
