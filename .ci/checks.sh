@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # The README's test command: installs what is missing, builds, starts the stand-in servers,
-# runs all tests under Mono and stops what it started. Without a DISPLAY the tests run under Xvfb, where a background loop
-# answers the message boxes that error paths show.
+# runs all tests under Mono and stops what it started. Without a DISPLAY the tests run under
+# Xvfb, where a background loop answers the message boxes that error paths show.
 set -u
 cd "$(dirname "$0")/.."
 need=""

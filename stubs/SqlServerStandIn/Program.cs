@@ -12,7 +12,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Npgsql;
-using SQLToNeo.Stubs;
 
 namespace SQLToNeo.Stubs.SqlServerStandIn
 {
