@@ -195,7 +195,13 @@ namespace SQLToNeo.Controller
 
 		private void cm_PositionChanged(object sender, EventArgs e)
 		{
-			// Throws if the table grid is empty, because Current has no row at position zero.
+			// With no table row there is no current row: the child grids hold no rows then, and
+			// their captions name no table.
+			if (cm.Count == 0)
+			{
+				SetGridCaptions("");
+				return;
+			}
 			DataRowView drv =(DataRowView) cm.Current;
 			int tableid =Convert.ToInt32(drv["id"].ToString());
 

@@ -1,3 +1,4 @@
+using System.Windows.Forms;
 using NUnit.Framework;
 using SQLToNeo.Controller;
 using SQLToNeo.Gui;
@@ -22,6 +23,22 @@ namespace SQLToNeo.Tests
 			// The bad line brings the CommandLineError message box.
 			form.Commandline = "a;b;c;d;2";
 			Assert.IsFalse(controller.ValidateCommandline(), "A last part other than 0 or 1 must fail");
+		}
+
+		[Test]
+		public void LoadDatabaseWithoutTablesTest()
+		{
+			NewMainForm form = new NewMainForm();
+			NewMainFormController controller = (NewMainFormController)PrivateTestClass.GetField(form, "_controller");
+			((TextBox)PrivateTestClass.GetField(form, "txtServer")).Text = "localhost";
+			((TextBox)PrivateTestClass.GetField(form, "txtUser")).Text = "neo";
+			((TextBox)PrivateTestClass.GetField(form, "txtPassword")).Text = "neo";
+			form.Catalogs.Items.Add("postgres");
+			form.Catalogs.SelectedIndex = 0;
+
+			controller.LoadDatabase();
+			Assert.AreEqual(0, controller.DSController.CurrentDataSet.Tables["table"].Rows.Count, "postgres holds no tables");
+			Assert.AreEqual(": Columns", form.Column.CaptionText, "The caption must name no table");
 		}
 	}
 }

@@ -18,5 +18,14 @@ namespace SQLToNeo.Tests
 			ArrayList names = connector.GetExistingDatabaseNames();
 			Assert.IsTrue(names.Contains("NeoCustomer"), "Must list the sample database NeoCustomer");
 		}
+
+		[Test]
+		public void GetExistingDatabaseNamesNTTest()
+		{
+			// The refused Windows sign-in brings the error message box.
+			OleDBServerConnector connector = new OleDBServerConnector();
+			Assert.IsTrue(connector.CreateConnectionString("localhost", "", "", true), "Must build a connection string");
+			Assert.AreEqual(0, connector.GetExistingDatabaseNames().Count, "A refused sign-in must list nothing");
+		}
 	}
 }
