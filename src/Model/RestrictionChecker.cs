@@ -72,8 +72,9 @@ namespace SQLToNeo.Model
 				DataRow[] foreigncol = _currentDataset.Tables["column"].Select(select);
 				if(foreigncol.Length>0)
 				{
-					//Foreign key is not create and this relation want to create
-					if(!Convert.ToBoolean(foreigncol[0]["create"].ToString()) && Convert.ToBoolean(currow["create"].ToString()))
+					//Foreign key is not create and this relation want to create; an empty create is
+					//skipped as in PrimaryKeyConflicts
+					if(foreigncol[0]["create"].ToString().Length!=0 && !Convert.ToBoolean(foreigncol[0]["create"].ToString()) && Convert.ToBoolean(currow["create"].ToString()))
 					{
 						String confl = "Conflict: The " + table + " col '" + foreigncol[0]["name"] + "' of table '" + GetTableName(currow["tableid"].ToString()) + "' is set create to and the relation is set create to true!";
 						_conflicts.Add(confl);

@@ -59,6 +59,14 @@ namespace SQLToNeo.Tests
             {
                 Console.WriteLine(conf);
             }
+
+            // A referenced column whose create flag the grid left empty is skipped, not parsed.
+            foreach(System.Data.DataRow col in _dsc.CurrentDataSet.Tables["column"].Rows)
+            {
+                col["name"] = col["javaName"];
+                col["create"] = DBNull.Value;
+            }
+            _checker.Validate(_dsc.CurrentDataSet);
         }
         
         private void LoadTestData()
