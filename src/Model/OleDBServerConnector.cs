@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.Data.Common;
 using System.Data.OleDb;
+using System.Text;
 using System.Windows.Forms;
 using SQLToNeo.PlugIn;
 
@@ -14,7 +16,7 @@ namespace SQLToNeo.Model
     {
         // The connection default string;
         private string _connectionNT = "Provider=SQLOLEDB;Data Source=#source#;Integrated Security=SSPI";
-        private string _connectionUser = "Provider=SQLOLEDB;Data Source=#source#;User Id=#user#;Password=#password#";
+        private string _connectionUser = "Provider=SQLOLEDB;Data Source=#source#";
 
         private string _connection;
 
@@ -43,12 +45,12 @@ namespace SQLToNeo.Model
             {
                 return false;
             }
-            string connectionUser = _connectionUser.Replace("#source#", db);
-            connectionUser = connectionUser.Replace("#user#", user);
-            // Values are inserted as they are, so a ';' in the password changes the meaning of the
-            // connection string.
-            connectionUser = connectionUser.Replace("#password#", password);
-            _connection = connectionUser;
+            StringBuilder connectionUser = new StringBuilder(_connectionUser.Replace("#source#", db));
+            // User and password are quoted where needed, so a ';' or '=' in them stays part of the
+            // value.
+            DbConnectionStringBuilder.AppendKeyValuePair(connectionUser, "User Id", user);
+            DbConnectionStringBuilder.AppendKeyValuePair(connectionUser, "Password", password);
+            _connection = connectionUser.ToString();
             return true;
         }
         /// <summary>

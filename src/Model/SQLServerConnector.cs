@@ -1,6 +1,8 @@
 using System;
 using SQLToNeo.PlugIn;
 using System.Collections;
+using System.Data.Common;
+using System.Text;
 
 namespace SQLToNeo.Model
 {
@@ -11,11 +13,11 @@ namespace SQLToNeo.Model
 	{
 		private string _connection;
 		/// <summary>
-		/// The #source#, #user# and #password# markers are replaced by plain text substitution,
-		/// without escaping.
+		/// The #source# marker is replaced by plain text substitution; user and password are
+		/// appended as quoted values where needed.
 		/// </summary>
 		private string _connectionNT = "data source=#source#;Integrated Security=SSPI";
-		private string _connectionUser = "data source=#source#;User Id=#user#;Password=#password#";
+		private string _connectionUser = "data source=#source#";
 
 		public SQLServerConnector()
 		{}
@@ -38,10 +40,10 @@ namespace SQLToNeo.Model
 			if(user.Length==0 || password.Length==0)
  				return false;
 			
-			string connectionUser = _connectionUser.Replace("#source#", db);
-			connectionUser = connectionUser.Replace("#user#", user);
-			connectionUser = connectionUser.Replace("#password#", password);
-			_connection = connectionUser;
+			StringBuilder connectionUser = new StringBuilder(_connectionUser.Replace("#source#", db));
+			DbConnectionStringBuilder.AppendKeyValuePair(connectionUser, "User Id", user);
+			DbConnectionStringBuilder.AppendKeyValuePair(connectionUser, "Password", password);
+			_connection = connectionUser.ToString();
 
 			return true;
 		}
