@@ -17,11 +17,11 @@ namespace SQLToNeo.Model
 		}
 		
 		/// <summary>
-		/// Links a table row to foreign key rows whose foreigntable holds that table's id as text.
+		/// Links each table row to its outgoing foreign key rows by table id, as the cols relation does.
 		/// </summary>
 		public static DataRelation ForeignKeyRelation()
 		{
-			return new DataRelation("foreignkeys", "table", "foreignkey", new string[] { "id" }, new string[] { "foreigntable" }, true);
+			return new DataRelation("foreignkeys", "table", "foreignkey", new string[] { "id" }, new string[] { "tableid" }, true);
 		}
 
 		/// <summary>
@@ -29,7 +29,7 @@ namespace SQLToNeo.Model
 		/// </summary>
 		public static DataRelation IForeignKeyRelation()
 		{
-			return new DataRelation("iforeignkeys", "table", "iforeignkey", new string[] { "id" }, new string[] { "foreigntable" }, true);
+			return new DataRelation("iforeignkeys", "table", "iforeignkey", new string[] { "id" }, new string[] { "tableid" }, true);
 		}
 	}
 }

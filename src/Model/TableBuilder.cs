@@ -54,8 +54,8 @@ namespace SQLToNeo.Model
 			col.AutoIncrementStep = 1;
 
 			DataColumn coltableid = table.Columns.Add("tableid", typeof(int));
-			// Holds a table name or id as text rather than an int; the relations and
-			// RestrictionChecker depend on this column.
+			// Holds the other table's name as text; MergeSpecial and RestrictionChecker depend on
+			// this column.
 			DataColumn foreigntable = table.Columns.Add("foreigntable", typeof(String));
 			DataColumn colname = table.Columns.Add("name", typeof(String));
 			DataColumn local = table.Columns.Add("local", typeof(String));

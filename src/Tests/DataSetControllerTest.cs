@@ -38,6 +38,13 @@ namespace SQLToNeo.Tests
 			Assert.IsTrue(((dsc.CurrentDataSet.Relations.IndexOf("cols")>-1)),"Must contain relation cols");
 			Assert.IsTrue(((dsc.CurrentDataSet.Relations.IndexOf("iforeignkeys")>-1)),"Must contain relation iforeignkeys");
 			Assert.IsTrue(((dsc.CurrentDataSet.Relations.IndexOf("foreignkeys")>-1)),"Must contain relation foreignkeys");
+
+			// RelationBuilder's key relations link by table id, as the controller's own do.
+			dsc.CurrentDataSet.Relations.Remove("foreignkeys");
+			dsc.CurrentDataSet.Relations.Remove("iforeignkeys");
+			dsc.CurrentDataSet.BeginInit();
+			dsc.CurrentDataSet.Relations.AddRange(new System.Data.DataRelation[] { Model.RelationBuilder.ForeignKeyRelation(), Model.RelationBuilder.IForeignKeyRelation() });
+			dsc.CurrentDataSet.EndInit();
 			
 			if(_saveDataSet)
 			{
