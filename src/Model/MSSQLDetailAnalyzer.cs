@@ -89,8 +89,7 @@ namespace SQLToNeo.Model
             }
             catch (Exception ex)
             {
-                // "\\n" puts a literal backslash-n into the message, not a line break.
-                MessageBox.Show(ex.Message + "\\n" + connOle);
+                MessageBox.Show(ex.Message + "\n" + connOle);
             }
 
             try
@@ -99,7 +98,7 @@ namespace SQLToNeo.Model
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message + "\\n" + connSql);
+                MessageBox.Show(ex.Message + "\n" + connSql);
             }
         }
 
@@ -124,12 +123,17 @@ namespace SQLToNeo.Model
                 // The restriction array is catalog, schema, table name and table type. Only base
                 // tables are listed; views are left out.
                 DataTable dt = _oleCon.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new Object[] { null, null, null, "Table" });
-                _oleCon.Close();
                 InsertIntoTableTable(dt);
             }
             catch (Exception ex)
             {
                 Console.WriteLine("MSSQLDetailAnalyzer Exception in GetTables(): {0}", ex.Message);
+            }
+            finally
+            {
+                // Also after a failed query, so GetTableColumns can open the connection again.
+                if (_oleCon != null)
+                    _oleCon.Close();
             }
         }
         private void InsertIntoTableTable(DataTable dt)
@@ -170,12 +174,16 @@ namespace SQLToNeo.Model
                     // meanwhile.
                     GetTableForeignKeys(dr["name"].ToString(), Convert.ToInt32(dr["id"].ToString()));
                 }
-                _oleCon.Close();
             }
             catch (Exception ex)
             {
                 Console.WriteLine("MSSQLDetailAnalyzer Exception in GetTableColumns(): {0}", ex.Message);
                 MessageBox.Show("MSSQLDetailAnalyzer Exception in GetTableColumns(): " + ex.Message);
+            }
+            finally
+            {
+                if (_oleCon != null)
+                    _oleCon.Close();
             }
         }
         private void InsertIntoTableColumns(DataTable dt, int tableid)
