@@ -372,9 +372,9 @@ namespace SQLToNeo.Model
             {
                 return false;
             }
-            // When the header fails, false is returned while the writer is still open.
             if (!WriteHeader())
             {
+                CloseWriter();
                 return false;
             }
 
