@@ -116,8 +116,8 @@ namespace SQLToNeo.Controller
 			// until the merge below combines the two.
 			builder.Instance.AnalyzeAndFill(DSController.EmptyDataSet);
 
-			// The merge hands back a new DataSet, so anything holding the old CurrentDataSet must
-			// be rebound afterwards, as LoadDatabase does through the later steps.
+			// The merge hands back the CurrentDataSet it was given, so the grids that LoadDatabase
+			// bound before it show the merged rows.
 			DSController.SpecialMerge();
 		}
         
