@@ -136,10 +136,10 @@ namespace SQLToNeo.Controller
 		{
 			if (DSController != null)
 			{
-                ((DataTable)(Form.Table.DataSource)).RowChanged += new DataRowChangeEventHandler(NewMainFormController_RowChanged);
-                ((DataTable)(Form.Column.DataSource)).RowChanged += new DataRowChangeEventHandler(NewMainFormController_RowChanged1);
-                ((DataTable)(Form.IForeignkey.DataSource)).RowChanged += new DataRowChangeEventHandler(NewMainFormController_RowChanged2);
-                ((DataTable)(Form.ForeignKey.DataSource)).RowChanged += new DataRowChangeEventHandler(NewMainFormController_RowChanged3);
+                ((DataTable)(Form.Table.DataSource)).RowChanged += new DataRowChangeEventHandler(Table_RowChanged);
+                ((DataTable)(Form.Column.DataSource)).RowChanged += new DataRowChangeEventHandler(Column_RowChanged);
+                ((DataTable)(Form.IForeignkey.DataSource)).RowChanged += new DataRowChangeEventHandler(IForeignkey_RowChanged);
+                ((DataTable)(Form.ForeignKey.DataSource)).RowChanged += new DataRowChangeEventHandler(ForeignKey_RowChanged);
 			}
 		}
 
@@ -329,22 +329,22 @@ namespace SQLToNeo.Controller
         #endregion
 
         #region EventHandler
-        private void NewMainFormController_RowChanged(object sender, DataRowChangeEventArgs e)
+        private void Table_RowChanged(object sender, DataRowChangeEventArgs e)
         {
             ModelHasChanges = true;
         }
 
-        private void NewMainFormController_RowChanged1(object sender, DataRowChangeEventArgs e)
+        private void Column_RowChanged(object sender, DataRowChangeEventArgs e)
         {
             ModelHasChanges = true;
         }
 
-        private void NewMainFormController_RowChanged2(object sender, DataRowChangeEventArgs e)
+        private void IForeignkey_RowChanged(object sender, DataRowChangeEventArgs e)
         {
             ModelHasChanges = true;
         }
 
-        private void NewMainFormController_RowChanged3(object sender, DataRowChangeEventArgs e)
+        private void ForeignKey_RowChanged(object sender, DataRowChangeEventArgs e)
         {
             ModelHasChanges = true;
         }
