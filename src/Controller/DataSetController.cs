@@ -90,8 +90,7 @@ namespace SQLToNeo.Controller
 		public void SpecialMerge()
 		{
 			MergeSpecial ms = new MergeSpecial();
-			DataSet temp = ms.Merge(CurrentDataSet, EmptyDataSet);
-			CurrentDataSet = temp; 
+			CurrentDataSet = ms.Merge(CurrentDataSet, EmptyDataSet);
 		}
 
 		/// <summary>

@@ -201,7 +201,7 @@ namespace SQLToNeo.Model
                     // "VarWChar", before the converter maps it.
                     row["type"] = con.Convert(((OleDbType)dr["DATA_TYPE"]).ToString());
                     // OLE DB reports IS_NULLABLE as a boolean, so required is its negation.
-                    row["required"] = !Convert.ToBoolean(dr["IS_NULLABLE"].ToString()); ;
+                    row["required"] = !Convert.ToBoolean(dr["IS_NULLABLE"].ToString());
                     Console.WriteLine("{0} required {1}", row["name"], row["required"]);
                     // CHARACTER_MAXIMUM_LENGTH is DBNull for types that are not character types.
                     row["size"] = dr["CHARACTER_MAXIMUM_LENGTH"];
@@ -211,7 +211,7 @@ namespace SQLToNeo.Model
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show("InsertIntoTableColumns : " + ex.Message.ToString());
+                    MessageBox.Show("InsertIntoTableColumns : " + ex.Message);
                 }
             }
         }
@@ -253,11 +253,9 @@ namespace SQLToNeo.Model
         {
             // sp_fkeys with only @fktable_name returns the keys declared on this table, that is,
             // its outgoing references.
-            string sQuery_proc = "sp_fkeys";
-
             SqlCommand cmd = new SqlCommand();
             cmd.CommandType = CommandType.StoredProcedure;
-            cmd.CommandText = sQuery_proc;
+            cmd.CommandText = "sp_fkeys";
             cmd.Connection = _sqlCon;
 
             SqlParameter sqlParm1 = new SqlParameter("@fktable_name", SqlDbType.NVarChar);

@@ -72,7 +72,7 @@ namespace SQLToNeo.Model
             }
             catch (OleDbException odbcEx)
             {
-                MessageBox.Show("Error while resolving existing databases!\nError:\n" + odbcEx.Message.ToString());
+                MessageBox.Show("Error while resolving existing databases!\nError:\n" + odbcEx.Message);
             }
 
             // Close runs only after OleDbException is caught. Any other exception leaves the

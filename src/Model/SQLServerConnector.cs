@@ -33,8 +33,7 @@ namespace SQLToNeo.Model
 
 			if(ntauthentication)
 			{
-				string connectionNT = _connectionNT.Replace("#source#", db);
-				_connection = connectionNT;
+				_connection = _connectionNT.Replace("#source#", db);
 				return true;
 			}
 			if(user.Length==0 || password.Length==0)

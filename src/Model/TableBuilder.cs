@@ -27,11 +27,11 @@ namespace SQLToNeo.Model
 			col = table.Columns.Add("norquedtd", typeof(String));
 			col.DefaultValue = "norque.dtd";
 
-			DataColumn nqpath = table.Columns.Add("neopath", typeof(String));
-			DataColumn packagename = table.Columns.Add("packagename", typeof(String));
-			DataColumn neodb = table.Columns.Add("neodbname", typeof(String));
+			table.Columns.Add("neopath", typeof(String));
+			table.Columns.Add("packagename", typeof(String));
+			table.Columns.Add("neodbname", typeof(String));
 
-			DataColumn modelpath = table.Columns.Add("modelpathfile", typeof(String));
+			table.Columns.Add("modelpathfile", typeof(String));
 			col = table.Columns.Add("idmethod", typeof(String));
 			col.DefaultValue = "guid";
 			
@@ -53,16 +53,16 @@ namespace SQLToNeo.Model
 			col.AutoIncrementSeed = 0;
 			col.AutoIncrementStep = 1;
 
-			DataColumn coltableid = table.Columns.Add("tableid", typeof(int));
+			table.Columns.Add("tableid", typeof(int));
 			// Holds the other table's name as text; MergeSpecial and RestrictionChecker depend on
 			// this column.
-			DataColumn foreigntable = table.Columns.Add("foreigntable", typeof(String));
-			DataColumn colname = table.Columns.Add("name", typeof(String));
-			DataColumn local = table.Columns.Add("local", typeof(String));
-			DataColumn foreign = table.Columns.Add("foreign", typeof(String));
+			table.Columns.Add("foreigntable", typeof(String));
+			table.Columns.Add("name", typeof(String));
+			table.Columns.Add("local", typeof(String));
+			table.Columns.Add("foreign", typeof(String));
  
-			DataColumn onUpdate = table.Columns.Add("onUpdate", typeof(String));
-			DataColumn onDelete = table.Columns.Add("onDelete", typeof(String));
+			table.Columns.Add("onUpdate", typeof(String));
+			table.Columns.Add("onDelete", typeof(String));
 			
 			// New rows default to being generated unless the user clears the flag.
 			DataColumn create = table.Columns.Add("create", typeof(Boolean));
@@ -84,8 +84,8 @@ namespace SQLToNeo.Model
 			col.AutoIncrementSeed = 0;
 			col.AutoIncrementStep = 1;
 
-			DataColumn name = table.Columns.Add("name", typeof(String));
-			DataColumn javaName = table.Columns.Add("javaName", typeof(String));
+			table.Columns.Add("name", typeof(String));
+			table.Columns.Add("javaName", typeof(String));
 			DataColumn create = table.Columns.Add("create", typeof(Boolean));
 			create.DefaultValue = true;
 
@@ -109,16 +109,16 @@ namespace SQLToNeo.Model
 
 			// Must match an existing table id once the cols relation is added, or adding the row
 			// fails.
-			DataColumn coltableid = table.Columns.Add("tableid", typeof(int));
-			DataColumn javaName = table.Columns.Add("javaName", typeof(String));
-			DataColumn name = table.Columns.Add("name", typeof(String));
-			DataColumn type = table.Columns.Add("type", typeof(String));
-			DataColumn size = table.Columns.Add("size", typeof(int));
-			DataColumn required = table.Columns.Add("required", typeof(Boolean));
+			table.Columns.Add("tableid", typeof(int));
+			table.Columns.Add("javaName", typeof(String));
+			table.Columns.Add("name", typeof(String));
+			table.Columns.Add("type", typeof(String));
+			table.Columns.Add("size", typeof(int));
+			table.Columns.Add("required", typeof(Boolean));
 			DataColumn hidden = table.Columns.Add("hidden", typeof(Boolean));
 			// New columns are visible and generated unless changed.
 			hidden.DefaultValue = false;
-			DataColumn primaryKey = table.Columns.Add("primaryKey", typeof(Boolean));
+			table.Columns.Add("primaryKey", typeof(Boolean));
 			DataColumn create = table.Columns.Add("create", typeof(Boolean));
 			create.DefaultValue = true;
 
