@@ -20,7 +20,7 @@ namespace SQLToNeo.Controller
         DataSet _currentDataSet;
         DataSet _emptyDataSet;
 
-        private string _databasename;
+        private string _projectfile;
 
         private bool _isnew;
 
@@ -36,10 +36,10 @@ namespace SQLToNeo.Controller
             set { _emptyDataSet = value; }
 		}
 
-        public string Databasename
+        public string ProjectFile
         {
-            get { return _databasename; }
-            set { _databasename = value; }
+            get { return _projectfile; }
+            set { _projectfile = value; }
         }
 
         public bool IsNew
@@ -57,9 +57,9 @@ namespace SQLToNeo.Controller
 
         /// <summary>
         /// Creates the empty schema in the EmptyDataSet
-        /// Creates the databasename string
-        /// Checks if the databasename exists as a file, if so loads it
-        /// If databasename does not exist, a new schema will be created
+        /// Creates the project file name from the database name
+        /// Checks if the project file exists, if so loads it
+        /// If the project file does not exist, a new schema will be created
         /// </summary>
         /// <param name="databasename">databasName - how the you want it to be called</param>
         /// <returns></returns>
@@ -69,8 +69,8 @@ namespace SQLToNeo.Controller
 			// with duplicate names and throw.
 			CreateEmptyDataSet();
 			// Example: database "Sales" maps to the project folder plus "Sales.xml".
-			Databasename = _path + databasename + ".xml";
-			if (File.Exists(Databasename))
+			ProjectFile = _path + databasename + ".xml";
+			if (File.Exists(ProjectFile))
 			{
 				if(LoadExisting())
 					return true;
@@ -103,7 +103,7 @@ namespace SQLToNeo.Controller
 			{
                 // The schema is read from the file, so the tables and relations come from the
                 // saved XML, not from CreateNewSchema.
-                CurrentDataSet.ReadXml(Databasename, XmlReadMode.ReadSchema);
+                CurrentDataSet.ReadXml(ProjectFile, XmlReadMode.ReadSchema);
                 // The rows read are the saved state, not pending inserts, so the merge only marks
                 // the rows it deletes.
                 CurrentDataSet.AcceptChanges();
@@ -122,7 +122,7 @@ namespace SQLToNeo.Controller
 
 		public void SaveCurrentDataSet()
 		{
-			CurrentDataSet.WriteXml(Databasename, XmlWriteMode.WriteSchema);
+			CurrentDataSet.WriteXml(ProjectFile, XmlWriteMode.WriteSchema);
 		}
 
 		/// <summary>

@@ -263,24 +263,24 @@ namespace SQLToNeo.Model
             sqlParm1.Value = tablename;
             cmd.Parameters.Add(sqlParm1);
 
-            SqlDataAdapter SqlDS = new SqlDataAdapter();
-            SqlDS.SelectCommand = cmd;
+            SqlDataAdapter adapter = new SqlDataAdapter();
+            adapter.SelectCommand = cmd;
 
             DataSet ds = new DataSet();
 
             try
             {
                 _sqlCon.Open();
-                SqlDS.Fill(ds, tablename);
+                adapter.Fill(ds, tablename);
 
                 if (ds.Tables.Count == 1)
                 {
                     InsertIntoTableForeignkeys(ds.Tables[0], tableid);
                 }
             }
-            catch (SqlException odbcEx)
+            catch (SqlException sqlEx)
             {
-                MessageBox.Show("Failed to connect via SqlAdapter!\n" + odbcEx.Message, "Sql Connection Error");
+                MessageBox.Show("Failed to connect via SqlAdapter!\n" + sqlEx.Message, "Sql Connection Error");
             }
             finally
             {

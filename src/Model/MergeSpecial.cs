@@ -223,9 +223,9 @@ namespace SQLToNeo.Model
         /// <summary>
         /// Returns -1 both when no table has the name and when more than one does.
         /// </summary>
-        private int GetTableId(DataSet ds, string javatablename)
+        private int GetTableId(DataSet ds, string tablename)
         {
-            DataRow[] rows = ds.Tables["table"].Select("name = '" + javatablename + "'");
+            DataRow[] rows = ds.Tables["table"].Select("name = '" + tablename + "'");
             if (rows.Length == 1)
             {
                 return Convert.ToInt32(rows[0]["id"].ToString());

@@ -224,11 +224,11 @@ namespace SQLToNeo.Model
         /// <summary>
         /// Returns the foreign table name of a relation table row.
         /// </summary>
-        private string GetForeignTableName(DataRow parentTableRow)
+        private string GetForeignTableName(DataRow relation)
         {
             // The lookup returns the stored name itself, so it only checks that the table exists;
             // a missing table gives the marker text that is written into the XML.
-            string query = "name = '" + parentTableRow["foreigntable"].ToString() + "'";
+            string query = "name = '" + relation["foreigntable"].ToString() + "'";
 
             DataRow[] rows = _ds.Tables["table"].Select(query);
             if (rows.Length > 0)
@@ -241,9 +241,9 @@ namespace SQLToNeo.Model
         /// <summary>
         /// Returns the local column name of a relation table row.
         /// </summary>
-        private string GetLocalName(DataRow parentTableRow)
+        private string GetLocalName(DataRow relation)
         {
-            string query = "tableid = " + parentTableRow["tableid"].ToString() + " AND name = '" + parentTableRow["local"].ToString() + "'";
+            string query = "tableid = " + relation["tableid"].ToString() + " AND name = '" + relation["local"].ToString() + "'";
             DataRow[] rows = _ds.Tables["column"].Select(query);
             if (rows.Length > 0)
             {
@@ -255,16 +255,16 @@ namespace SQLToNeo.Model
         /// <summary>
         /// Returns the foreign column name of a relation table row.
         /// </summary>
-        private string GetForeignName(DataRow parentTableRow)
+        private string GetForeignName(DataRow relation)
         {
-            DataRow[] tableRows = _ds.Tables["table"].Select("name ='" + parentTableRow["foreigntable"].ToString() + "'");
+            DataRow[] tableRows = _ds.Tables["table"].Select("name ='" + relation["foreigntable"].ToString() + "'");
             if (tableRows.Length == 0)
             {
                 return "COLUMN_FOREIGN_NOT_FOUND";
             }
 
             // The foreign column is looked up within the referenced table, using that table's id.
-            string query = "tableid = " + tableRows[0]["id"].ToString() + " AND name = '" + parentTableRow["foreign"].ToString() + "'";
+            string query = "tableid = " + tableRows[0]["id"].ToString() + " AND name = '" + relation["foreign"].ToString() + "'";
             DataRow[] rows = _ds.Tables["column"].Select(query);
             if (rows.Length > 0)
             {

@@ -70,9 +70,9 @@ namespace SQLToNeo.Model
                 // list is returned.
                 dt = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Catalogs, new object[] { });
             }
-            catch (OleDbException odbcEx)
+            catch (OleDbException oleDbEx)
             {
-                MessageBox.Show("Error while resolving existing databases!\nError:\n" + odbcEx.Message);
+                MessageBox.Show("Error while resolving existing databases!\nError:\n" + oleDbEx.Message);
             }
 
             // Close runs only after OleDbException is caught. Any other exception leaves the

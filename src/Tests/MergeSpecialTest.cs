@@ -81,7 +81,7 @@ namespace SQLToNeo.Tests
 
 			DataSetController dsc = new DataSetController();
 			dsc.LoadData("ReloadChangedSchema");
-			File.Delete(dsc.Databasename);
+			File.Delete(dsc.ProjectFile);
 			foreach (string name in new string[] { "A", "C", "D" })
 				AddTable(dsc.EmptyDataSet, name, "");
 

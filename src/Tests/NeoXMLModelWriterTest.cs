@@ -150,7 +150,7 @@ namespace SQLToNeo.Tests
         private void LoadXmlModel()
         {
             // First remove the !DOCTYPE line from the Neo model
-            DoctypeDTDCall();
+            RemoveDoctype();
             // and now it's readable
             _xmldoc = new XmlDocument();
             // With a null resolver, no external DTD or entity is fetched while loading.
@@ -162,7 +162,7 @@ namespace SQLToNeo.Tests
         /// This rewrites the file in place and assumes the DOCTYPE is always the second line, just
         /// after the XML declaration.
         /// </summary>
-        private void DoctypeDTDCall()
+        private void RemoveDoctype()
         {
             var resultlines = new ArrayList();
             var streamreader = new StreamReader(_testfile);
