@@ -143,8 +143,7 @@ namespace SQLToNeo.Model
                 // No id is set here, so the "id" column is expected to fill itself, for example as
                 // an auto-increment column. The later code reads dr["id"].
                 DataRow row = Analyzer.DS.Tables["table"].NewRow();
-                // Column 2 of the OLE DB tables rowset is TABLE_NAME.
-                row["name"] = dr[2].ToString();
+                row["name"] = dr["TABLE_NAME"].ToString();
                 row["create"] = true;
                 Analyzer.DS.Tables["table"].Rows.Add(row);
 

@@ -17,7 +17,7 @@ namespace SQLToNeo.Tests
 		{
 			const string val = "Test";
 			// The Anaylzer spelling matches the class being tested.
-			Anaylzer analyzer = new Anaylzer((IAnalyzer)(new MSSQLAnalyzer()));
+			Anaylzer analyzer = new Anaylzer(new MSSQLAnalyzer());
 			// Each property starts null on a fresh analyzer and must return exactly what was
 			// assigned.
 			Assert.IsNull(analyzer.Instance.Catalog, "Should be null");
