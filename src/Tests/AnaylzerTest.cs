@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using NUnit.Framework;
 using SQLToNeo.Model;
-using SQLToNeo.PlugIn;
 
 namespace SQLToNeo.Tests
 {
